@@ -1,0 +1,18 @@
+using Dalnovik.CaltafenPasswordReset.AdministrationEntities;
+
+namespace Caltafen.uReset.Mobile.Reset.ViewModel
+{
+    /// <summary>
+    /// Reset page fixed to the passphrase setting; the shared reset logic sits in the base class.
+    /// </summary>
+    public class ResetWithPassphraseViewModel : ResetViewModelBase
+    {
+        public ResetWithPassphraseViewModel(MobileApplicationServices mobileApplicationServices, MobileApplicationData mobileApplicationData, StringResourceManager stringResourceManager, INetworkChecker networkChecker, bool usePasswordConfirmation)
+            : base(mobileApplicationServices, mobileApplicationData, stringResourceManager, networkChecker, usePasswordConfirmation)
+        {
+            
+        }
+
+        public override PasswordRulesSetting RulesSetting => PasswordRulesSetting.Passphrase;
+    }
+}
