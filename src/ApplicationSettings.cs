@@ -1,4 +1,6 @@
+using System;
 using System.Runtime.Serialization;
+using System.Security.Cryptography;
 
 namespace Caltafen.uReset.Mobile.Reset
 {
@@ -41,5 +43,20 @@ namespace Caltafen.uReset.Mobile.Reset
             EmailOrUrl = string.Empty;
             UserName = string.Empty;
         }
+    }
+
+    public interface IAssemblyInformationProvider
+    {
+        Version GetVersion(System.Reflection.Assembly assembly);
+    }
+
+    /// <summary>
+    /// Stores, reads back and removes ApplicationSettings.
+    /// </summary>
+    public interface IApplicationSettingsPersister
+    {
+        ApplicationSettings Load();
+        void Save(ApplicationSettings settings);
+        void Delete();
     }
 }

@@ -118,7 +118,7 @@ namespace Caltafen.uReset.Mobile.Reset {
             return callerAssemblyName;
         }
 
-        private static string GetCallersName(StackFrame sf) {
+        private static string GetCallersName(System.Diagnostics.StackFrame sf) {
             if (sf != null) {
                 var ci = sf.GetMethod() as ConstructorInfo;
                 if (ci != null) {
@@ -140,13 +140,13 @@ namespace Caltafen.uReset.Mobile.Reset {
             if (ShouldLog(LogLevels.Normal)) {
                 // StackFrame(1) is the method that called LogEntrance; adding a wrapper layer in
                 // between would log the wrapper instead.
-                LogEntrance(GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)), parameters);
+                LogEntrance(GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)), parameters);
             }
         }
 
         public static void LogEntrance(LogLevels logLevel, params object[] parameters) {
             if (ShouldLog(logLevel)) {
-                LogEntrance(GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)), parameters);
+                LogEntrance(GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)), parameters);
             }
         }
 
@@ -192,7 +192,7 @@ namespace Caltafen.uReset.Mobile.Reset {
         public static T LogExit<T>(T value) {
             // The gate always uses Normal, whatever level the caller passes.
             if (ShouldLog(LogLevels.Normal)) { // Keep the previous behaviour to use normal as default log level
-                LogExit(LogLevels.Normal, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)), value);
+                LogExit(LogLevels.Normal, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)), value);
             }
 
             return value;
@@ -202,7 +202,7 @@ namespace Caltafen.uReset.Mobile.Reset {
             // The level passed here is rechecked inside the private LogExit, so a value logs only
             // if both Normal and that level pass.
             if (ShouldLog(LogLevels.Normal)) { // Keep the previous behaviour to use normal as default log level
-                LogExit(logLevel, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)), value);
+                LogExit(logLevel, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)), value);
             }
 
             return value;
@@ -210,7 +210,7 @@ namespace Caltafen.uReset.Mobile.Reset {
 
         public static Exception LogExit(Exception exception) {
             if (ShouldLog(LogLevels.Normal)) {
-                LogExit(GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)), exception);
+                LogExit(GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)), exception);
             }
 
             return exception;
@@ -218,13 +218,13 @@ namespace Caltafen.uReset.Mobile.Reset {
 
         public static void LogExit(params object[] returnValues) {
             if (ShouldLog(LogLevels.Normal)) {
-                LogExit(LogLevels.Normal, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)), returnValues);
+                LogExit(LogLevels.Normal, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)), returnValues);
             }
         }
 
         public static void LogExit(LogLevels logLevel, Exception exception) {
             if (ShouldLog(logLevel)) {
-                LogExit(GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)), exception);
+                LogExit(GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)), exception);
             }
         }
 
@@ -254,7 +254,7 @@ namespace Caltafen.uReset.Mobile.Reset {
 
         public static void LogExit(LogLevels logLevel, params object[] returnValues) {
             if (ShouldLog(logLevel)) {
-                LogExit(logLevel, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)), returnValues);
+                LogExit(logLevel, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)), returnValues);
             }
         }
 
@@ -290,13 +290,13 @@ namespace Caltafen.uReset.Mobile.Reset {
 
         public static void Log(string information) {
             if (ShouldLog(LogLevels.Normal)) {
-                Log(information, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)));
+                Log(information, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)));
             }
         }
 
         public static void Log(LogLevels logLevel, string information) {
             if (ShouldLog(logLevel)) {
-                Log(information, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)));
+                Log(information, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)));
             }
         }
 
@@ -308,20 +308,20 @@ namespace Caltafen.uReset.Mobile.Reset {
             if (ShouldLog(logLevel)) {
                 // The second call passes through the public Log, so its caller is recorded as this
                 // Tracer method and not the original caller.
-                Log(MessageException + exception.Message, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)));
+                Log(MessageException + exception.Message, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)));
                 Log(logLevel, exception.ToString());
             }
         }
 
         public static void Log(string information, params object[] args) {
             if (ShouldLog(LogLevels.Normal)) {
-                Log(information, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)), args);
+                Log(information, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)), args);
             }
         }
 
         public static void Log(LogLevels logLevel, string information, params object[] args) {
             if (ShouldLog(logLevel)) {
-                Log(information, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new StackFrame(1)), args);
+                Log(information, GetAssemblyName(Assembly.GetCallingAssembly()), GetCallersName(new System.Diagnostics.StackFrame(1)), args);
             }
         }
 

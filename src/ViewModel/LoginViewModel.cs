@@ -300,7 +300,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
                 // Stores the first question before navigating so the questions page can show index
                 // 0 right away.
                 ResetSession.Questions[0] = result.Result;
-                NavigationController.NavigateTo(ViewType.Questions, subPageIndex: 0, bubble: false);
+                NavigationController.NavigateTo(ViewType.Questions, 0);
             }
         }
     }

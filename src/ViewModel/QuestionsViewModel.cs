@@ -208,7 +208,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
                 var index = CurrentQuestionIndex + 1;
                 // The next question is stored before navigating so DisplayQuestion can read it.
                 ResetSession.Questions[index] = result.Result;
-                NavigationController.NavigateTo(ViewType.Questions, index, bubble: false);
+                NavigationController.NavigateTo(ViewType.Questions, index);
             }
             catch (Exception)
             {

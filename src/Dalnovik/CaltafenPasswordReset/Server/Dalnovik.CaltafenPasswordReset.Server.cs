@@ -68,18 +68,6 @@ namespace Dalnovik.CaltafenPasswordReset.Server {
         public ResetClient() {
         }
         
-        public ResetClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
-        }
-        
-        public ResetClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
-        }
-        
-        public ResetClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
-        }
-        
         public ResetClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(binding, remoteAddress) {
         }

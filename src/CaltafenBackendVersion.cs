@@ -1,0 +1,9 @@
+namespace Caltafen.uReset.Mobile.Reset
+{
+    public enum CaltafenBackendVersion
+    {
+        NotSet,
+        SPR,
+        UReset
+    }
+}

@@ -1,0 +1,15 @@
+namespace Dalnovik.CaltafenPasswordReset.AdministrationEntities
+{
+    public enum UserResetPolicyState
+    {
+        Ok,
+        OkNoEnrollment,
+        NoGpo,
+        WrongGpo,
+        UserVersionNewerThanGpo,
+        UserVersionOlderThanRequired,
+        EnrollmentMissing,
+        LockedOut,
+        LockedOutFromAdAndNotAllowedToUnlock
+    }
+}

@@ -1,0 +1,7 @@
+namespace Caltafen.uReset.Mobile.Reset
+{
+    public interface IClipboardHelper
+    {
+        void CopyTextToClipboard(string text);
+    }
+}

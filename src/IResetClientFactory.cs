@@ -1,0 +1,7 @@
+namespace Caltafen.uReset.Mobile.Reset
+{
+    public interface IResetClientFactory
+    {
+        IAsyncResetClient CreateAsyncResetClient(string url);
+    }
+}
