@@ -58,9 +58,9 @@ namespace Caltafen.uReset.Mobile.Reset.Android.Activities
             var androidNavigationController = new AndroidNavigationController(context);
 
             // The navigator is created before the shared controller because it is given to it;
-            // autoStartNavigation lets the controller start navigation without a separate call.
+            // StartActivity starts the navigation.
             var navigationController = new Caltafen.uReset.Mobile.Reset.NavigationController(androidNavigationController, MobileApplicationServices.Instance, MobileApplicationData.Instance, StringResourceManager.Instance,
-                new BrowserLauncher(androidNavigationController), new AndroidAsssemblyInformationProvider(), applicationVersion: string.Empty, autoStartNavigation: true, networkChecker: new AlwaysOnlineNetworkChecker(),
+                new BrowserLauncher(androidNavigationController), new AndroidAsssemblyInformationProvider(), textPrefix: string.Empty, usePasswordConfirmation: true, networkChecker: new AlwaysOnlineNetworkChecker(),
                 webClientHelper: new WebClientHelper(), clipboardHelper: new AndroidClipboardHelper(context));
 
             // Activities read the controller from MobileApplicationServices.Instance, so it must
