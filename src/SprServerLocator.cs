@@ -55,7 +55,10 @@ namespace Caltafen.uReset.Mobile.Reset
                     DomainName = GetDomainDnsFromEmailAddress(emailOrUrl);
                     // The email is escaped because it is sent as a query value and may contain '+'
                     // or '&'.
-                    var getCompanyUrlRequest = "https://api.dalnovik.com/api/url-resolve/reset-password-urls/?email=" + Uri.EscapeDataString(emailOrUrl);
+                    // SPR_URL_RESOLVE, when set, replaces the resolver's scheme and host, e.g.
+                    // http://127.0.0.1:5080 for the stand-in in stubs/ResetServer.
+                    var resolverBase = Environment.GetEnvironmentVariable("SPR_URL_RESOLVE");
+                    var getCompanyUrlRequest = (string.IsNullOrEmpty(resolverBase) ? "https://api.dalnovik.com" : resolverBase.TrimEnd('/')) + "/api/url-resolve/reset-password-urls/?email=" + Uri.EscapeDataString(emailOrUrl);
                     Tracer.Log($"Domain name: '{DomainName}', url: '{getCompanyUrlRequest}'");
                     var passwordResetServerResult = await _webClient.GetAsync<PasswordResetServerResult>(new Uri(getCompanyUrlRequest));
 
