@@ -98,6 +98,14 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
 
                 PasswordResetServerResult passwordResetServerResult = result.Result;
 
+                // NotFound is the locator's answer to an input that is neither an address nor an
+                // e-mail address.
+                if (passwordResetServerResult.Type == PasswordResetServerType.NotFound)
+                {
+                    _errorContinuation(string.Format(_strings.InvalidEmailAddress, _emailOrUrl));
+                    return;
+                }
+
                 if (passwordResetServerResult.Type == PasswordResetServerType.None)
                 {
                     _errorContinuation(String.Format(CultureInfo.CurrentUICulture, _strings.ServiceRecordLookupException, _sprServerLocator.DomainName));
