@@ -35,9 +35,9 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
             device.Do("type VerificationCodeActivityTokenField " + LastCode(server), "click VerificationCodeActivityValidateCodeButton");
         }
 
-        private static string Answer(DeviceRun device, string answer)
+        private static string Answer(DeviceRun device, params string[] answers)
         {
-            return device.Do("type answerTextBox " + answer, "click goButton");
+            return device.Do(answers.SelectMany(a => new[] { "type answerTextBox \"" + a + "\"", "click goButton" }).ToArray());
         }
 
         /// <summary>alice: verification code, then both questions, to the password page.</summary>
@@ -46,8 +46,7 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
             var device = StartAtLogin(server);
             LogIn(device, "alice");
             EnterCode(device, server);
-            Answer(device, "Rex");
-            Answer(device, "springfield");
+            Answer(device, "Rex", "springfield");
             Assert.StartsWith("== ResetWithRulesActivity", device.Screen);
             return device;
         }
@@ -195,9 +194,7 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
             using var server = new ResetServerFixture();
             using var device = StartAtLogin(server);
             LogIn(device, "bob");
-            Answer(device, "Beetle");
-            Answer(device, "Green");
-            Assert.StartsWith("== ResetOrUnlockActivity", Answer(device, "Elm Street"));
+            Assert.StartsWith("== ResetOrUnlockActivity", Answer(device, "Beetle", "Green", "Elm Street"));
 
             Assert.StartsWith("== ResetWithRulesActivity", device.Do("click ResetUnlockActivityResetOnlyButton"));
             device.Do("back");
@@ -267,9 +264,7 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
             using var server = new ResetServerFixture();
             using var device = StartAtLogin(server);
             LogIn(device, "bob");
-            Answer(device, "Beetle");
-            Answer(device, "Green");
-            Answer(device, "Elm Street");
+            Answer(device, "Beetle", "Green", "Elm Street");
             device.Do("click ResetUnlockActivityUnlockOnlyButton");
             Assert.StartsWith("== IntroductionActivity", device.Do("back"));
             device.Dispose();
@@ -278,9 +273,7 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
             Assert.StartsWith("== IntroductionActivity", again.Screen);
             Assert.StartsWith("== LoginActivity", again.Do("click launchButton"));
             LogIn(again, "bob");
-            Answer(again, "Beetle");
-            Answer(again, "Green");
-            Answer(again, "Elm Street");
+            Answer(again, "Beetle", "Green", "Elm Street");
             Assert.StartsWith("== ResetWithRulesActivity", again.Screen);
             again.Do("type ResetWithRulesActivityPasswordField Tulip9", "type ResetWithRulesActivityConfirmPasswordField Tulip9", "click ResetWithRulesActivityResetButton");
             Assert.StartsWith("== ResetCompletedActivity", again.Screen);
@@ -293,6 +286,7 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
             using var server = new ResetServerFixture();
             using var device = StartAtLogin(server);
             Assert.StartsWith("== SettingsActivity", device.Do("menu Settings"));
+            Assert.Contains("Caltafen Password Reset", device.View("SettingsActivityAppName"));
             Assert.Contains("Version 3.1.0", device.View("SettingsActivityAppVersion"));
             Assert.Contains("alice@example.com", device.View("SettingsActivityUserEmailTextField"));
             Assert.Contains("browser: http://www.dalnovik.com/", device.Do("click SettingsActivityCompanyWebsite"));
@@ -328,8 +322,7 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
 
             using var again = new DeviceRun(server, device.Home);
             Assert.StartsWith("== QuestionsActivity \"Question 2 Of 3\"", again.Screen);
-            Answer(again, "Green");
-            Assert.StartsWith("== ResetOrUnlockActivity", Answer(again, "Elm Street"));
+            Assert.StartsWith("== ResetOrUnlockActivity", Answer(again, "Green", "Elm Street"));
         }
 
         [Fact]
