@@ -29,6 +29,7 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
             };
             start.ArgumentList.Add(Path.Combine(ResetServerFixture.BuildOf("Android", "Device"), "Android.Device.dll"));
             start.Environment["HOME"] = Home;
+            start.Environment.Remove("XDG_DATA_HOME");
             start.Environment["SPR_URL_RESOLVE"] = server.BaseUrl;
             _process = Process.Start(start);
             Screen = ReadScreen();
