@@ -252,7 +252,9 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
             var before = device.Screen;
             device.Do("type ResetWithPassphraseActivityPasswordField \"green fields under the sky\"");
             Assert.NotEqual(before.Split('\n').Where(l => l.StartsWith("PasswordRulesGrid[")), device.Screen.Split('\n').Where(l => l.StartsWith("PasswordRulesGrid[")));
-            Assert.Contains("toast: ", device.Do("tap PasswordRulesGrid 0"));
+            Assert.Contains("toast: At least 15 characters", device.Do("tap PasswordRulesGrid 0"));
+            Assert.Contains("Your new password must follow the rules", device.Do("menu Help"));
+            Assert.DoesNotContain("ResetWithPassphraseActivityPolicyInformation", device.Do("click ResetWithPassphraseActivityHelpScreenDismissButton"));
 
             device.Do("type ResetWithPassphraseActivityConfirmPasswordField \"green fields under the sky\"");
             Assert.StartsWith("== ResetCompletedActivity", device.Do("click ResetWithPassphraseActivityResetButton"));
