@@ -225,6 +225,10 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
             Assert.Contains("[image Rule_OK]; PasswordRuleTextCaption: [text] \"At least 8 characters\"", device.Screen);
             Assert.Contains("[image Rule_Disabled]; PasswordRuleTextCaption: [text] \"A special character\"", device.Screen);
 
+            // "Lee" is a word of alice's hyphenated surname, Anderson-Lee.
+            device.Do("type ResetWithRulesActivityPasswordField Lee#Ocean2025");
+            Assert.Contains("[image Rule_Failed]; PasswordRuleTextCaption: [text] \"Not your name\"", device.Screen);
+
             device.Do("type ResetWithRulesActivityPasswordField Winter2025!");
             Assert.Contains("[button disabled]", device.View("ResetWithRulesActivityResetButton"));
             device.Do("type ResetWithRulesActivityConfirmPasswordField Winter2025!", "click ResetWithRulesActivityResetButton");

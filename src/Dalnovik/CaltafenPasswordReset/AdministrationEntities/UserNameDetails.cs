@@ -14,7 +14,10 @@ namespace Dalnovik.CaltafenPasswordReset.AdministrationEntities
         /// </summary>
         private const int PartLength = 3;
 
-        private readonly char[] _nameDelimiters = { ' ', '.', ',', '-' , '_', '/' };
+        /// <summary>
+        /// Static, because data contract deserialization skips instance field initializers.
+        /// </summary>
+        private static readonly char[] NameDelimiters = { ' ', '.', ',', '-' , '_', '/' };
 
         public UserNameDetails()
         {
@@ -86,7 +89,7 @@ namespace Dalnovik.CaltafenPasswordReset.AdministrationEntities
         {
             // Example: "Jo Smith-Li" gives only "SMITH", because "Jo" and "Li" are shorter than
             // PartLength. Words are upper-cased and duplicates are removed later.
-            return name.Split(_nameDelimiters, StringSplitOptions.RemoveEmptyEntries)
+            return name.Split(NameDelimiters, StringSplitOptions.RemoveEmptyEntries)
                 .Where(namePart => namePart.Length >= PartLength).Select(namePart => namePart.ToUpperInvariant());
         }
 
