@@ -1,5 +1,6 @@
 namespace Caltafen.uReset.Mobile.Reset {
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Globalization;
@@ -15,9 +16,10 @@ namespace Caltafen.uReset.Mobile.Reset {
     public static class Tracer {
         /// <summary>
         /// Keyed by managed thread id, so each thread keeps its own nesting depth and interleaved
-        /// threads do not shift each other's indentation.
+        /// threads do not shift each other's indentation. Concurrent, since threads add their keys
+        /// at the same time.
         /// </summary>
-        private static readonly Dictionary<string, int> IndentationLevels = new Dictionary<string, int>();
+        private static readonly ConcurrentDictionary<string, int> IndentationLevels = new ConcurrentDictionary<string, int>();
         private static readonly List<TraceWriterBase> Writers = new List<TraceWriterBase>();
         private static readonly TypeLogger TypeLogger = new TypeLogger();
         /// <summary>
