@@ -7,7 +7,7 @@ namespace Caltafen.uReset.Mobile.Reset {
     public class TypeLogger {
         /// <summary>
         /// Static, so the dictionary is shared by all instances; creating a second TypeLogger
-        /// registers the same key again and Add throws.
+        /// registers the same key again and replaces the earlier logger.
         /// </summary>
         private static readonly Dictionary<Type, ITypeLogger> TypeLoggers = new Dictionary<Type, ITypeLogger>();
 
@@ -24,12 +24,13 @@ namespace Caltafen.uReset.Mobile.Reset {
         }
 
         /// <summary>
-        /// Walks up the base types and uses the first one that exposes a public parameterless
-        /// ToString. Any exception, including running out of base types, yields "[UNKNOWN]".
+        /// Walks up the base types and uses the first one that declares a public parameterless
+        /// ToString or has a registered logger. Any exception, including running out of base
+        /// types, yields "[UNKNOWN]".
         /// </summary>
         private string GetTypeLog(object parameter, int logLevel, Type typeToTry) {
             try {
-                if (typeToTry.GetMethod("ToString", Type.EmptyTypes) != null) {
+                if (typeToTry.GetMethod("ToString", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) != null) {
                     return parameter.ToString();
                 }
 
@@ -51,7 +52,7 @@ namespace Caltafen.uReset.Mobile.Reset {
         }
 
         private static void RegisterTypeLogger<T>(ITypeLogger<T> typeLogger) {
-            TypeLoggers.Add(typeof(T), (ITypeLogger)typeLogger);
+            TypeLoggers[typeof(T)] = (ITypeLogger)typeLogger;
         }
     }
 }
