@@ -17,9 +17,9 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
             : base(mobileApplicationServices, mobileApplicationData, stringResourceManager)
         {
             TextMessagePrefix = textMessagePrefix;
-            // The code is the first run of four or more word characters after the prefix; with
-            // prefix "Code: ", "Code: AB12X" gives "AB12X".
-            var pattern = textMessagePrefix + "(?<code>\\w{4,})";
+            // The code is the first run of four or more word characters after the prefix, which is
+            // taken literally; with prefix "Code: ", "Code: AB12X" gives "AB12X".
+            var pattern = Regex.Escape(textMessagePrefix) + "(?<code>\\w{4,})";
             _textMessageCodeParserRegex = new Regex(pattern, RegexOptions.Compiled);
             
             ValidateMobileVerificationCodeCommand = new CheckNetworkRelayCommand(
@@ -203,10 +203,8 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
                 return;
             }
 
-            //
-            // Use the original mobile verifcation code
-            //
-            ResetSession.MobileVerificationCode = VerificationCode;
+            // The parsed code is stored for the reset or unlock request that follows.
+            ResetSession.MobileVerificationCode = ParseCodeFromMobileVerificationTextMessage(VerificationCode);
             ResetSession.EffectivePasswordPolicy = result.Result;
 
             // A locked-out user who may unlock gets the choice page before any password rules.

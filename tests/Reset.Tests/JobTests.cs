@@ -166,8 +166,11 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
             LogIn(device, "carol");
             device.Do("click VerificationCodeActivitySendCodeButton");
             var text = server.ReadTextMessages().Single();
-            device.Do("type VerificationCodeActivityTokenField \"" + text.Substring(text.IndexOf(": ") + 2) + "\"", "click VerificationCodeActivityValidateCodeButton");
+            // The code as it stands at the end of a sentence: the reset sends the code alone.
+            device.Do("type VerificationCodeActivityTokenField \"" + text.Substring(text.IndexOf(": ") + 2) + ".\"", "click VerificationCodeActivityValidateCodeButton");
             Assert.StartsWith("== ResetWithPassphraseActivity", device.Screen);
+            device.Do("type ResetWithPassphraseActivityPasswordField \"green fields under the sky\"", "type ResetWithPassphraseActivityConfirmPasswordField \"green fields under the sky\"");
+            Assert.StartsWith("== ResetCompletedActivity", device.Do("click ResetWithPassphraseActivityResetButton"));
         }
 
         [Fact]
