@@ -131,6 +131,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
                     }
                     this.OnPropertyChanged("NewPassword");
                     this.OnPropertyChanged("CanExecute");
+                    this.OnPropertyChanged("IsConfirmationValid");
                 }
             }
         }
@@ -148,8 +149,8 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
                     this.ResetSession.ConfirmedPassword = value;
                     this.OnPropertyChanged("PasswordConfirmation");
                     this.OnPropertyChanged("CanExecute");
-                    // IsConfirmationValid has no setter, so its change is raised here and never
-                    // from NewPassword.
+                    // IsConfirmationValid has no setter, so its change is raised here and from
+                    // NewPassword.
                     this.OnPropertyChanged("IsConfirmationValid");
                 }
             }
@@ -233,7 +234,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
             }
 
             // Cleared before the call so CanExecute turns false and a second submit is blocked
-            // until the result arrives; success sets it back.
+            // until the result arrives; success, or an error other than the policy's, sets it back.
             this.AreRulesFullfilled = false;
             this.ResetClient.ResetPassword(this.GetCallingContext(), this.ResetSession.MobileVerificationCode, this.ResetSession.Answers.ToList(), this.NewPassword, this.ResetSession.PasswordResetPackage.SessionId, this.ResetPasswordComplete);
         }
@@ -263,6 +264,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
                 }
                 else
                 {
+                    this.AreRulesFullfilled = true;
                     this.HandleCommunicationError(asyncResult.Error);
                 }
 

@@ -247,6 +247,13 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
             using var again = AliceAtPasswordPage(server);
             again.Do("type ResetWithRulesActivityPasswordField Bright#Ocean77", "type ResetWithRulesActivityConfirmPasswordField Bright#Ocean77", "click ResetWithRulesActivityResetButton");
             Assert.Contains("[image Rule_Failed]; PasswordRuleTextCaption: [text] \"Not one of your last 3 passwords\"", again.Screen);
+
+            // A reset that does not reach the server can be tried again without editing the password.
+            again.Do("type ResetWithRulesActivityPasswordField Quiet#River58", "type ResetWithRulesActivityConfirmPasswordField Quiet#River58");
+            server.Dispose();
+            again.Do("click ResetWithRulesActivityResetButton");
+            Assert.NotEqual("ResetWithRulesActivityErrorText: [text] \"\"", again.View("ResetWithRulesActivityErrorText"));
+            Assert.Contains("[button enabled]", again.View("ResetWithRulesActivityResetButton"));
         }
 
         [Fact]

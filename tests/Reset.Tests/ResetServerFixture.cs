@@ -29,6 +29,7 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
     {
         private readonly Process _process;
         private readonly ConcurrentQueue<string> _output = new ConcurrentQueue<string>();
+        private bool _disposed;
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "ResetServer-" + Guid.NewGuid().ToString("N"));
 
         public ResetServerFixture()
@@ -119,6 +120,12 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
 
         public void Dispose()
         {
+            if (_disposed)
+            {
+                return;
+            }
+
+            _disposed = true;
             if (!_process.HasExited)
             {
                 _process.Kill(true);
