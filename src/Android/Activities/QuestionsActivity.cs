@@ -43,9 +43,8 @@ namespace Caltafen.uReset.Mobile.Reset.Android.Activities
 
             BindText(Resource.Id.currentQuestion, ViewModel, PropertyNameHelpers.PropertyName(() => ViewModel.CurrentQuestion), BindingMode.OneWay);
 
-            // The answer box is bound one way only; it takes values from the view model, which
-            // does not get text back through this binding.
-            BindText(Resource.Id.answerTextBox, ViewModel, PropertyNameHelpers.PropertyName(() => ViewModel.CurrentAnswer), BindingMode.OneWay);
+            // The answer box is bound both ways, so the typed answer is what the go button sends.
+            BindText(Resource.Id.answerTextBox, ViewModel, PropertyNameHelpers.PropertyName(() => ViewModel.CurrentAnswer), BindingMode.TwoWay);
 
             BindClickableWithClickEnabler(Resource.Id.goButton, ViewModel.SendAnswerToServerCommand, ViewModel, PropertyNameHelpers.PropertyName(() => ViewModel.CanExecute));
 
@@ -81,7 +80,7 @@ namespace Caltafen.uReset.Mobile.Reset.Android.Activities
 
         /// <summary>
         /// The leave animation runs first; if the next question arrives while it is still running,
-        /// the enter animation waits until the leave animation ends.
+        /// the enter animation waits until the leave animation ends, and otherwise starts at once.
         /// </summary>
         private void SetUpAnimationHandlers()
         {
@@ -92,7 +91,7 @@ namespace Caltafen.uReset.Mobile.Reset.Android.Activities
 
             ViewModel.EnterQuestion += delegate
             {
-                if (_questionLeaveAnimation.HasStarted)
+                if (_questionLeaveAnimation.HasStarted && !_questionLeaveAnimation.HasEnded)
                 {
                     // Handles the end of the leave animation so the question text changes only
                     // after the old one has gone.

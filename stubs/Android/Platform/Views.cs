@@ -367,12 +367,16 @@ namespace Android.Views.Animations
         /// <summary>True from the first frame on, also after the end, until the animation is started again.</summary>
         public bool HasStarted { get; private set; }
 
+        /// <summary>True once the end is reported, until the animation is started again.</summary>
+        public bool HasEnded { get; private set; }
+
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
 
         internal void Run(View view)
         {
             var run = ++_runs;
             HasStarted = false;
+            HasEnded = false;
             var looper = Phone.Current.Looper;
             looper.Post(() =>
             {
@@ -389,6 +393,7 @@ namespace Android.Views.Animations
                         return;
                     }
 
+                    HasEnded = true;
                     AnimationEnd?.Invoke(this, new AnimationEndEventArgs());
                     if (view.Animation == this)
                     {
