@@ -245,9 +245,11 @@ namespace Caltafen.uReset.Mobile.Reset.Android
         {
             control.KeyPress += (s, e) =>
             {
-                // Marks only Enter as handled; every other key stays unhandled and is still
-                // processed by the field.
-                if ((Keycode)e.KeyCode == Keycode.Enter)
+                // Runs the command on Enter's key-down alone and marks only Enter as handled; every
+                // other key is set unhandled, since the event comes handled, and the field still
+                // processes it.
+                e.Handled = false;
+                if ((Keycode)e.KeyCode == Keycode.Enter && e.Event.Action == KeyEventActions.Down)
                 {
                     command.Execute(null);
                     e.Handled = true;

@@ -34,6 +34,12 @@ namespace Android.Views
         Enter = 66,
     }
 
+    public enum KeyEventActions
+    {
+        Down = 0,
+        Up = 1,
+    }
+
     [Flags]
     public enum GravityFlags
     {
@@ -53,6 +59,12 @@ namespace Android.Views
 
     public class KeyEvent
     {
+        internal KeyEvent(KeyEventActions action)
+        {
+            Action = action;
+        }
+
+        public KeyEventActions Action { get; }
     }
 
     public class View
@@ -207,11 +219,16 @@ namespace Android.Views
             return false;
         }
 
+        /// <summary>
+        /// A key press is a key-down and a key-up event; as on Android, each comes marked handled
+        /// when there are handlers. Whether the key-down was handled is returned.
+        /// </summary>
         internal bool RaiseKeyPress(Keycode code)
         {
-            var args = new KeyEventArgs(code);
-            KeyPress?.Invoke(this, args);
-            return args.Handled;
+            var down = new KeyEventArgs(code, new KeyEvent(KeyEventActions.Down)) { Handled = KeyPress != null };
+            KeyPress?.Invoke(this, down);
+            KeyPress?.Invoke(this, new KeyEventArgs(code, new KeyEvent(KeyEventActions.Up)) { Handled = true });
+            return down.Handled;
         }
 
         /// <summary>As on Android, views may only be touched from the UI thread.</summary>
@@ -226,12 +243,14 @@ namespace Android.Views
 
         public class KeyEventArgs : EventArgs
         {
-            internal KeyEventArgs(Keycode code)
+            internal KeyEventArgs(Keycode code, KeyEvent e)
             {
                 KeyCode = code;
+                Event = e;
             }
 
             public Keycode KeyCode { get; }
+            public KeyEvent Event { get; }
             public bool Handled { get; set; }
         }
 
