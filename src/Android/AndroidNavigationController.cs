@@ -87,12 +87,13 @@ namespace Caltafen.uReset.Mobile.Reset.Android
             Tracer.Log(string.Format("Activity Type: {0}", activityType));
 
             var intent = new Intent(CurrentContext, activityType);
-            // ClearTop pops any activities above an existing instance; ClearTask is added when the
-            // version check passes, so the new screen starts a fresh task.
+            // ClearTop pops any activities above an existing instance; ClearTask, which holds only
+            // together with NewTask, is added when the version check passes, so the new screen
+            // starts a fresh task.
             var flags = ActivityFlags.ClearTop;
             if (IsAndroid5OrNewer())
             {
-                flags |= ActivityFlags.ClearTask;
+                flags |= ActivityFlags.ClearTask | ActivityFlags.NewTask;
             }
 
             intent.SetFlags(flags);

@@ -287,7 +287,8 @@ namespace StandIn.Device
                 Call(previous, "OnPause", a => a.PerformPause(), LifeState.Paused);
             }
 
-            if ((intent.Flags & ActivityFlags.ClearTask) != 0)
+            // As on Android, ClearTask holds only together with NewTask.
+            if ((intent.Flags & (ActivityFlags.ClearTask | ActivityFlags.NewTask)) == (ActivityFlags.ClearTask | ActivityFlags.NewTask))
             {
                 _stack.ForEach(r => r.Finishing = true);
             }
