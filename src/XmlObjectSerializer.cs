@@ -53,7 +53,9 @@ namespace Caltafen.uReset.Mobile.Reset
                 }
 
                 bytes = memoryStream.ToArray();
-                var result = _encoding.GetString(bytes, 0, bytes.Length);
+                // The byte-order mark that the writer puts first is left out of the string.
+                var preambleLength = _encoding.GetPreamble().Length;
+                var result = _encoding.GetString(bytes, preambleLength, bytes.Length - preambleLength);
                 Tracer.Log("SerializeToString-");
                 return result;
             }

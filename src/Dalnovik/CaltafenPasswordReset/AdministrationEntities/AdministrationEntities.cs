@@ -882,25 +882,21 @@ namespace Dalnovik.CaltafenPasswordReset.AdministrationEntities
             for (int charIndex = 0; charIndex < password.Length; charIndex++)
             {
                 // Categories are read per UTF-16 index, so a surrogate pair is classified through
-                // the overload that takes the string and an index. Its low half falls through to
-                // Special and is counted again.
+                // the overload that takes the string and an index. Its low half reads as Surrogate
+                // and is not counted again.
                 System.Globalization.UnicodeCategory category = System.Globalization.CharUnicodeInfo.GetUnicodeCategory(password, charIndex);
                 if (category == System.Globalization.UnicodeCategory.DecimalDigitNumber)
                 {
                     Digit++;
-                    // DigitFirst and DigitLast are exclusive branches of one if/else. A
-                    // one-character password "5" sets only DigitFirst, so EndingDigitRule passes
-                    // it while StartingDigitRule fails it.
+                    // A one-character password "5" sets both DigitFirst and DigitLast.
                     if (charIndex == 0)
                     {
                         DigitFirst = true;
                     }
-                    else
+
+                    if (charIndex == password.Length - 1)
                     {
-                        if (charIndex == password.Length - 1)
-                        {
-                            DigitLast = true;
-                        }
+                        DigitLast = true;
                     }
                 }
                 else
@@ -923,10 +919,11 @@ namespace Dalnovik.CaltafenPasswordReset.AdministrationEntities
                             }
                             else
                             {
-                                // Spaces are the only characters that are not counted in any
-                                // group. Punctuation, symbols, marks and letter categories such as
-                                // TitlecaseLetter or ModifierLetter all fall into Special.
-                                if (category != System.Globalization.UnicodeCategory.SpaceSeparator)
+                                // Spaces and the low halves of surrogate pairs are the only
+                                // characters that are not counted in any group. Punctuation,
+                                // symbols, marks and letter categories such as TitlecaseLetter or
+                                // ModifierLetter all fall into Special.
+                                if (category != System.Globalization.UnicodeCategory.SpaceSeparator && category != System.Globalization.UnicodeCategory.Surrogate)
                                 {
                                     Special++;
                                 }
