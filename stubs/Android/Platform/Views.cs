@@ -220,15 +220,15 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// A key press is a key-down and a key-up event; as on Android, each comes marked handled
-        /// when there are handlers. Whether the key-down was handled is returned.
+        /// A key press is a key-down and a key-up event. Whether a handler handled the key-down is
+        /// returned.
         /// </summary>
         internal bool RaiseKeyPress(Keycode code)
         {
-            var down = new KeyEventArgs(code, new KeyEvent(KeyEventActions.Down)) { Handled = KeyPress != null };
+            var down = new KeyEventArgs(code, new KeyEvent(KeyEventActions.Down));
             KeyPress?.Invoke(this, down);
-            KeyPress?.Invoke(this, new KeyEventArgs(code, new KeyEvent(KeyEventActions.Up)) { Handled = true });
-            return down.Handled;
+            KeyPress?.Invoke(this, new KeyEventArgs(code, new KeyEvent(KeyEventActions.Up)));
+            return KeyPress != null && down.Handled;
         }
 
         /// <summary>As on Android, views may only be touched from the UI thread.</summary>
@@ -243,10 +243,12 @@ namespace Android.Views
 
         public class KeyEventArgs : EventArgs
         {
+            /// <summary>As on Android, the event comes marked handled.</summary>
             internal KeyEventArgs(Keycode code, KeyEvent e)
             {
                 KeyCode = code;
                 Event = e;
+                Handled = true;
             }
 
             public Keycode KeyCode { get; }
