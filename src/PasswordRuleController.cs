@@ -16,7 +16,7 @@ namespace Caltafen.uReset.Mobile.Reset
         /// Rules named here can only be judged by the server, so they stay Unknown on the device.
         /// The values are never read; only the keys matter.
         /// </summary>
-        private readonly Dictionary<string, string> _serverSidRuleNames = new Dictionary<string, string>
+        private readonly Dictionary<string, string> _serverSideRuleNames = new Dictionary<string, string>
         {
             { "DictionaryFileName", null},
             { "PasswordHistory", null},
@@ -57,7 +57,7 @@ namespace Caltafen.uReset.Mobile.Reset
             {
                 // ContainsKey is case-sensitive, unlike the Passphrase comparison below, so a rule
                 // name in a different case counts as client-side.
-                var isOnServerRule = _serverSidRuleNames.ContainsKey(rule.Name);
+                var isOnServerRule = _serverSideRuleNames.ContainsKey(rule.Name);
 
                 if (!isOnServerRule && !string.Equals(rule.Name, "Passphrase",
                     StringComparison.OrdinalIgnoreCase))
@@ -101,7 +101,7 @@ namespace Caltafen.uReset.Mobile.Reset
                     continue;
                 }
 
-                var isOnServerRule = _serverSidRuleNames.ContainsKey(rule.Name);
+                var isOnServerRule = _serverSideRuleNames.ContainsKey(rule.Name);
                 PasswordRules.Add(new ControlPasswordRule(PasswordRuleState.Unknown, rule, isOnServerRule));
             }
         }

@@ -27,7 +27,7 @@ namespace Caltafen.uReset.Mobile.Reset
             _canExecute = canExecute;
         }
 
-        #region IActions Members
+        #region ICommand Members
 
         /// <summary>
         /// With no predicate, the command can always execute.

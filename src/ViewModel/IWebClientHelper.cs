@@ -5,7 +5,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
 
     public interface IWebClientHelper
     {
-        Task<string> Get(string address, Action<Task<string>> obj);
+        Task<string> Get(string address, Action<Task<string>> continuation);
         Task<T> GetAsync<T>(Uri uri) where T : class;
     }
 }

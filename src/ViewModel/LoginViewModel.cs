@@ -144,14 +144,14 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
                     GetPasswordResetPackage();
                 }
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
-                Tracer.Log(e1);
+                Tracer.Log(ex);
                 IsLoading = false;
                 // Any failure while starting the lookup or the request ends loading and is shown
                 // with the configured email or URL.
                 var serverError = String.Format(CultureInfo.CurrentUICulture, "No Caltafen Password Server could not be located for '{0}'.", ApplicationSettings.EmailOrUrl);
-                ErrorMessage = ErrorHandler.FormatError(serverError, e1);
+                ErrorMessage = ErrorHandler.FormatError(serverError, ex);
             }
         }
 
@@ -186,9 +186,9 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
             {
                 ResetClient.GetPasswordResetPackage(GetCallingContext(UserName), GetPasswordResetPackageCompleted);
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
-                HandleCommunicationError(e1);
+                HandleCommunicationError(ex);
             }
         }
 

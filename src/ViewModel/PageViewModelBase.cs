@@ -139,7 +139,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
         {
             // Throws on a null SubHeader, and on two spaces in a row because an empty word has no
             // first character.
-            get { return FirstCharacterToUpperCaseInEachLetter(this.SubHeader); }
+            get { return FirstCharacterToUpperCaseInEachWord(this.SubHeader); }
         }
 
         protected void HandleCommunicationError(Exception exception)
@@ -148,7 +148,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
             this.ErrorMessage = this.ErrorHandler.GetErrorMessage(exception);
         }
 
-        public string FirstCharacterToUpperCaseInEachLetter(string input)
+        public string FirstCharacterToUpperCaseInEachWord(string input)
         {
             // Example: "reset password" gives "Reset Password"; the trailing space added per word
             // is cut below.
@@ -167,7 +167,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
 
         public string CapitalizeFirstLetter(string value)
         {
-            // Null and empty are returned unchanged, unlike FirstCharacterToUpperCaseInEachLetter.
+            // Null and empty are returned unchanged, unlike FirstCharacterToUpperCaseInEachWord.
             if (string.IsNullOrEmpty(value))
             {
                 return value;

@@ -132,10 +132,10 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
                 // Unlock sends the same proof used for the reset: mobile code and all answers.
                 ResetClient.UnlockUser(GetCallingContext(), ResetSession.MobileVerificationCode, ResetSession.Answers.ToList(), ResetSession.SessionId, UnlockUserCompleted);
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
                 IsLoading = false;
-                ErrorMessage = ErrorHandler.FormatError("Failed to unlock user. Press home to start a new session.", e1);
+                ErrorMessage = ErrorHandler.FormatError("Failed to unlock user. Press home to start a new session.", ex);
             }
         }
 

@@ -54,8 +54,8 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
             try
             {
                 // The lookup is limited to 10 seconds.
-                TimeSpan twsSoftHardTimeout = TimeSpan.FromSeconds(10.0);
-                _tcs = _sprServerLocator.FindPasswordResetServerAsync(_emailOrUrl, twsSoftHardTimeout);
+                TimeSpan lookupTimeout = TimeSpan.FromSeconds(10.0);
+                _tcs = _sprServerLocator.FindPasswordResetServerAsync(_emailOrUrl, lookupTimeout);
                 // The callback is scheduled on the calling synchronization context so the
                 // callbacks can touch UI-bound state; FindServer must be called from such a
                 // context.

@@ -21,7 +21,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
         /// </summary>
         private const int TimeOut = 15000;
 
-        public Task<string> Get(string address, Action<Task<string>> obj) {
+        public Task<string> Get(string address, Action<Task<string>> continuation) {
             Tracer.LogEntrance(address);
 
             var tcs = new TaskCompletionSource<string>();
@@ -64,7 +64,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
 
             // The continuation runs on the caller's synchronization context, which has to exist;
             // from a thread without one, FromCurrentSynchronizationContext throws.
-            tcs.Task.ContinueWith(obj, TaskScheduler.FromCurrentSynchronizationContext());
+            tcs.Task.ContinueWith(continuation, TaskScheduler.FromCurrentSynchronizationContext());
 
             Tracer.LogExit();
             return tcs.Task;

@@ -44,7 +44,7 @@ namespace Caltafen.uReset.Mobile.Reset.Tests
         {
             public Uri Requested;
 
-            public Task<string> Get(string address, Action<Task<string>> obj) => throw new NotSupportedException();
+            public Task<string> Get(string address, Action<Task<string>> continuation) => throw new NotSupportedException();
 
             public Task<T> GetAsync<T>(Uri uri) where T : class
             {
