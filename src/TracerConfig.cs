@@ -18,9 +18,9 @@ namespace Caltafen.uReset.Mobile.Reset {
 
         public void EnterVerboseMode() {
             _logLevelBeforeVerboseMode = LogLevel;
-            // Levels below 2 are switched off completely while in verbose mode; higher levels stay
-            // as they are.
-            if (LogLevel < 2) {
+            // Levels below Verbose are switched off completely while in verbose mode; higher levels
+            // stay as they are.
+            if (LogLevel < (int)LogLevels.Verbose) {
                 LogLevel = 0;
             }
         }

@@ -43,20 +43,19 @@ namespace Caltafen.uReset.Mobile.Reset.Android
             AndroidInputMethods.IInputConnection ic = base.OnCreateInputConnection(outAttrs);
             // The low byte holds the IME action.
             int imeActions = (int)outAttrs.ImeOptions & 0x000000ff;
-            int ourActionImeFlagNoNewline = 0x00000005;
-            // This is a bitwise test, not an equality test, so any action sharing a bit with 5 is
-            // replaced by 5.
-            if ((imeActions & ourActionImeFlagNoNewline) != 0)
+            // This is a bitwise test, not an equality test, so any action sharing a bit with Next
+            // is replaced by Next.
+            if ((imeActions & (int)AndroidInputMethods.ImeAction.Next) != 0)
             {
-                // XOR with the extracted bits clears the action field before 5 is set, so the old
-                // bits do not mix in.
+                // XOR with the extracted bits clears the action field before Next is set, so the
+                // old bits do not mix in.
                 outAttrs.ImeOptions ^= (AndroidInputMethods.ImeFlags)imeActions;
-                outAttrs.ImeOptions |= (AndroidInputMethods.ImeFlags)ourActionImeFlagNoNewline;
+                outAttrs.ImeOptions |= (AndroidInputMethods.ImeFlags)AndroidInputMethods.ImeAction.Next;
             }
 
             // Clears the no-enter-action flag, so the keyboard shows the action key instead of a
             // newline.
-            if ((((int)outAttrs.ImeOptions) & 0x40000000) != 0)
+            if ((outAttrs.ImeOptions & AndroidInputMethods.ImeFlags.NoEnterAction) != 0)
             {
                 outAttrs.ImeOptions &= ~(AndroidInputMethods.ImeFlags.NoEnterAction);
             }

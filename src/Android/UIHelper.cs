@@ -38,7 +38,7 @@ namespace Caltafen.uReset.Mobile.Reset.Android
         {
             // The action bar exists from API level 11 onward; callers use this to avoid action bar
             // calls on older devices.
-            get { return (int)Build.VERSION.SdkInt >= 11; }
+            get { return Build.VERSION.SdkInt >= BuildVersionCodes.Honeycomb; }
         }
     }
 }

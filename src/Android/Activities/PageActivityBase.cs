@@ -301,7 +301,7 @@ namespace Caltafen.uReset.Mobile.Reset.Android.Activities
             {
                 // The soft keyboard can only be hidden through the token of the focused view, so
                 // nothing is done when no view has focus.
-                imm.HideSoftInputFromWindow(currentFocus.WindowToken, 0);
+                imm.HideSoftInputFromWindow(currentFocus.WindowToken, HideSoftInputFlags.None);
             }
         }
 

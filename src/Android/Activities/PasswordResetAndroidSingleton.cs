@@ -40,8 +40,8 @@ namespace Caltafen.uReset.Mobile.Reset.Android.Activities
             }
 
             // Tracing is set up first so the rest of initialisation can be logged.
-            Tracer.InitializeUsingWriter(new AndroidLogWriter("SPR"), 2);
-            Tracer.InitializeIsolatedStorageWriter(2);
+            Tracer.InitializeUsingWriter(new AndroidLogWriter("SPR"), (int)LogLevels.Verbose);
+            Tracer.InitializeIsolatedStorageWriter((int)LogLevels.Verbose);
 
             Tracer.Log("AndroidVersionName: {0}", Build.VERSION.SdkInt);
 

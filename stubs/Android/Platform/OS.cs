@@ -27,6 +27,7 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        Honeycomb = 11,
         VanillaIceCream = 35,
     }
 
