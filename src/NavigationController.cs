@@ -24,8 +24,8 @@ namespace Caltafen.uReset.Mobile.Reset
         /// One view model per ViewType. RegisterView uses Add, so registering a type twice throws,
         /// and GetVM throws for an unregistered type.
         /// </summary>
-        private readonly Dictionary<ViewType, Caltafen.uReset.Mobile.Reset.ViewModel.PageViewModelBase> _views
-            = new Dictionary<ViewType, Caltafen.uReset.Mobile.Reset.ViewModel.PageViewModelBase>();
+        private readonly Dictionary<ViewType, PageViewModelBase> _views
+            = new Dictionary<ViewType, PageViewModelBase>();
 
         public NavigationController(INavigator navigator, MobileApplicationServices services, MobileApplicationData data, StringResourceManager strings, IBrowserLauncher browserLauncher, IAssemblyInformationProvider assemblyInformationProvider, string textPrefix, bool usePasswordConfirmation, INetworkChecker networkChecker, IWebClientHelper webClientHelper, IClipboardHelper clipboardHelper)
         {

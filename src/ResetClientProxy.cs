@@ -47,7 +47,7 @@ namespace Caltafen.uReset.Mobile.Reset
             ContinueWithCallback(resultCallback, task);
         }
 
-        public void GetPasswordResetPackage(Dalnovik.CaltafenPasswordReset.AdministrationEntities.ClientCallingContext clientCallingContext, Action<AsyncResult<PasswordResetPackage>> resultCallback)
+        public void GetPasswordResetPackage(ClientCallingContext clientCallingContext, Action<AsyncResult<PasswordResetPackage>> resultCallback)
         {
             var task = Task.Factory.FromAsync(ClientInterface.BeginGetPasswordResetPackage, ClientInterface.EndGetPasswordResetPackage, clientCallingContext, null);
             ContinueWithCallback(resultCallback, task);
@@ -68,19 +68,19 @@ namespace Caltafen.uReset.Mobile.Reset
             ContinueWithCallback(resultCallback, task);
         }
 
-        public void GetPasswordPolicy(Dalnovik.CaltafenPasswordReset.AdministrationEntities.ClientCallingContext clientCallingContext, string mobileCode, List<string> answers, string sessionId, Action<AsyncResult<EffectivePasswordPolicy>> resultCallback)
+        public void GetPasswordPolicy(ClientCallingContext clientCallingContext, string mobileCode, List<string> answers, string sessionId, Action<AsyncResult<EffectivePasswordPolicy>> resultCallback)
         {
             var task = Task.Factory.FromAsync((callback, state) => ClientInterface.BeginGetPasswordPolicy(clientCallingContext, mobileCode, answers.ToArray(), sessionId, callback, state), ClientInterface.EndGetPasswordPolicy, null);
             ContinueWithCallback(resultCallback, task);
         }
 
-        public void UnlockUser(Dalnovik.CaltafenPasswordReset.AdministrationEntities.ClientCallingContext clientCallingContext, string mobileCode, List<string> answers, string sessionId, Action<AsyncResult> resultCallback)
+        public void UnlockUser(ClientCallingContext clientCallingContext, string mobileCode, List<string> answers, string sessionId, Action<AsyncResult> resultCallback)
         {
             var task = Task.Factory.FromAsync((callback, state) => ClientInterface.BeginUnlockUser(clientCallingContext, mobileCode, answers.ToArray(), sessionId, callback, state), ClientInterface.EndUnlockUser, null);
             ContinueWithCallback(resultCallback, task);
         }
 
-        public void ResetPassword(Dalnovik.CaltafenPasswordReset.AdministrationEntities.ClientCallingContext clientCallingContext, string mobileCode, List<string> answers, string newPassword, string sessionId, Action<AsyncResult> resultCallback)
+        public void ResetPassword(ClientCallingContext clientCallingContext, string mobileCode, List<string> answers, string newPassword, string sessionId, Action<AsyncResult> resultCallback)
         {
             var task = Task.Factory.FromAsync((callback, state) => ClientInterface.BeginResetPassword(clientCallingContext, mobileCode, answers.ToArray(), newPassword, sessionId, callback, state), ClientInterface.EndResetPassword, null);
             ContinueWithCallback(resultCallback, task);

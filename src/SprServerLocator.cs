@@ -36,8 +36,7 @@ namespace Caltafen.uReset.Mobile.Reset
                     if (IsUrl(emailOrUrl))
                     {
                         //emailOrUrl might be the actual Url, in which case it should be returned as it is.
-                        var type = new PasswordResetServerResult(PasswordResetServerType.Spr, emailOrUrl);
-                        tcs.SetResult(type);
+                        tcs.SetResult(new PasswordResetServerResult(PasswordResetServerType.Spr, emailOrUrl));
 
                         Tracer.LogExit();
                         return;
@@ -110,8 +109,7 @@ namespace Caltafen.uReset.Mobile.Reset
         private static string GetDomainDnsFromEmailAddress(string emailAddress)
         {
             var atPosition = emailAddress.LastIndexOf('@');
-            var address = emailAddress.Substring(atPosition + 1);
-            return address;
+            return emailAddress.Substring(atPosition + 1);
         }
     }
 }

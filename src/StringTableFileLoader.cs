@@ -22,7 +22,6 @@ namespace Caltafen.uReset.Mobile.Reset
         [SuppressMessage("Microsoft.Maintainability", "CA1506", Justification = "")]
         [SuppressMessage("Microsoft.Maintainability", "CA1505", Justification = "")]
         [SuppressMessage("Microsoft.Maintainability", "CA1500", Justification = "")]
-        [SuppressMessage("Microsoft.Maintainability", "CA1502", Justification = "")]
         private static bool HasValidResourceNamePrefix(string name)
         {
             if (string.IsNullOrEmpty(name))

@@ -44,7 +44,6 @@ namespace Caltafen.uReset.Mobile.Reset
 
             using (var memoryStream = new MemoryStream())
             {
-                byte[] bytes;
                 // The writer must be disposed before ToArray, because disposing flushes it;
                 // reading the buffer earlier can miss buffered output.
                 using (var writer = XmlWriter.Create(memoryStream, _xmlWriterSettings))
@@ -52,7 +51,7 @@ namespace Caltafen.uReset.Mobile.Reset
                     serializer.WriteObject(writer, item);
                 }
 
-                bytes = memoryStream.ToArray();
+                var bytes = memoryStream.ToArray();
                 // The byte-order mark that the writer puts first is left out of the string.
                 var preambleLength = _encoding.GetPreamble().Length;
                 var result = _encoding.GetString(bytes, preambleLength, bytes.Length - preambleLength);

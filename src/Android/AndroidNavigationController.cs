@@ -103,8 +103,7 @@ namespace Caltafen.uReset.Mobile.Reset.Android
             }
             catch(global::Android.Util.AndroidRuntimeException e)
             {
-                var exceptionMessage = e.Message;
-                Tracer.Log("CurrentContext.StartActivity({0} ({1})) failed: '{2}'", viewType, movingBack, exceptionMessage);
+                Tracer.Log("CurrentContext.StartActivity({0} ({1})) failed: '{2}'", viewType, movingBack, e.Message);
                 // Rethrows after logging, so the current activity is not finished when the start
                 // fails.
                 throw;

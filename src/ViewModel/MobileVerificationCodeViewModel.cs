@@ -247,8 +247,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
             var match = _textMessageCodeParserRegex.Match(textMessage);
             if (match.Success)
             {
-                var code = match.Groups["code"].Value;
-                return code;
+                return match.Groups["code"].Value;
             }
 
             //

@@ -37,8 +37,7 @@ namespace Caltafen.uReset.Mobile.Reset.ViewModel
                         try {
                             response = (HttpWebResponse)request.EndGetResponse(iar);
                             using (var sr = new StreamReader(response.GetResponseStream())) {
-                                var rez = sr.ReadToEnd();
-                                tcs.TrySetResult(rez);
+                                tcs.TrySetResult(sr.ReadToEnd());
                             }
                         }
                         catch (Exception exc) {

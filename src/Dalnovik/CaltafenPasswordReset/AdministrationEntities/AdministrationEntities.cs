@@ -1042,8 +1042,7 @@ namespace Dalnovik.CaltafenPasswordReset.AdministrationEntities
                 _isSatisfied = GetIsSatisfied(password, passwordStats, userNameDetails);
                 _lastPassword = password;
             }
-            var result = _isSatisfied.Value;
-            return result;
+            return _isSatisfied.Value;
         }
     }
 
