@@ -249,7 +249,7 @@ namespace Caltafen.uReset.Mobile.Reset.Android
                 // other key is set unhandled, since the event comes handled, and the field still
                 // processes it.
                 e.Handled = false;
-                if ((Keycode)e.KeyCode == Keycode.Enter && e.Event.Action == KeyEventActions.Down)
+                if (e.KeyCode == Keycode.Enter && e.Event.Action == KeyEventActions.Down)
                 {
                     command.Execute(null);
                     e.Handled = true;
